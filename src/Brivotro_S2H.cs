@@ -91,7 +91,7 @@ public class HarmonyThing{
             {
                 // Bundle asset names are lower-case paths under "assets/" with the ".mat"
                 // extension, as listed in Awake.
-                globMatBase = Brivotro_S2H.AB.LoadAsset<Material>("assets/" + __instance.cosmeticData.globalMaterialBase + ".mat");
+                globMatBase = Brivotro_S2H.AB?.LoadAsset<Material>("assets/" + __instance.cosmeticData.globalMaterialBase + ".mat");
                 if (globMatBase == null){
                     Debug.LogError("PWKS2H - " + __instance.cosmeticData.globalMaterialBase + " not found in pwks2h.bundle.");
                     return;

@@ -60,6 +60,8 @@ public class PluginTests : IDisposable
         Awake(null);
         Assert.Null(Brivotro_S2H.AB);
         Assert.Contains("Asset bundle not found", output.ToString());
+        Assert.Empty(MaterialDict(Initialize("missing", "base1")));
+        Assert.Contains("missing not found in pwks2h.bundle.", output.ToString());
     }
 
     [Fact]
