@@ -55,7 +55,7 @@ public class Brivotro_S2H : BaseUnityPlugin
         AB = AssetBundle.LoadFromFile(assetBunpath);
         // Loads every asset now, so later lookups by name hit assets already in memory.
         AB.LoadAllAssets();
-        Logger.LogInfo($"PWKS2H - All assets found in pwks2h.bundle: ");
+        Logger.LogInfo("PWKS2H - All assets found in pwks2h.bundle: ");
         foreach (var name in AB.GetAllAssetNames())
         {
             Logger.LogInfo($"PWKS2H - {name}");
