@@ -82,7 +82,7 @@ public class HarmonyThing{
     
     public static class Cosmetic_HandItem_Patch{
         [HarmonyPostfix]
-        private static void PhoeFix(Cosmetic_HandItem __instance){
+        private static void Postfix(Cosmetic_HandItem __instance){
             Debug.Log("PWKS2H - Harmony Postfix on Initialize() initiated on " + __instance.cosmeticData.id + ".");
             // The game's own Resources copy wins; the bundle is only a fallback.
             Material globMatBase = Resources.Load<Material>("Cosmetics/Materials/" + __instance.cosmeticData.globalMaterialBase);
@@ -109,17 +109,17 @@ public class HarmonyThing{
                 globalMaterialSwapRef(__instance.cosmeticData) = globMatBase;
                 
                 Debug.Log("PWKS2H - Applying " + __instance.cosmeticData.globalMaterialBase +" to spawSprite materials (swapSprite loop).");
-                foreach (var spw in __instance.cosmeticData.swapSprites)
+                foreach (var swapSprite in __instance.cosmeticData.swapSprites)
                 {
                     // Only sprites that name a base material are given one; each receives its own
                     // copy of the global material.
-                    if (!string.IsNullOrEmpty(spw.materialBase))
+                    if (!string.IsNullOrEmpty(swapSprite.materialBase))
                     {
-                        Material spwMat = Material.Instantiate(Brivotro_S2H.AB.LoadAsset<Material>("assets/" + __instance.cosmeticData.globalMaterialBase + ".mat"));
-                        if(spwMat != null){
-                            materialDictRef(__instance).Add(spw.materialBase, spwMat);
+                        Material swapSpriteMat = Material.Instantiate(Brivotro_S2H.AB.LoadAsset<Material>("assets/" + __instance.cosmeticData.globalMaterialBase + ".mat"));
+                        if(swapSpriteMat != null){
+                            materialDictRef(__instance).Add(swapSprite.materialBase, swapSpriteMat);
                         }
-                        swapSpriteMatRef(spw) = spwMat;
+                        swapSpriteMatRef(swapSprite) = swapSpriteMat;
                     }
                 }
             }
